@@ -40,9 +40,8 @@ namespace PriroRel.Converter
                 else
                 {
                     var diff = dataArrivoBus - arrivoAlCapolinea;
-                    // Same format as TimeSpanToStringConverter: at exactly 24 hours the hh field
-                    // wraps and the text reads "00h 00m".
-                    if (diff > TimeSpan.FromHours(24))
+                    // Same format as TimeSpanToStringConverter: a day or more gets the day part.
+                    if (diff >= TimeSpan.FromHours(24))
                     {
                         stringa = diff.ToString(@"%d") + "g " + diff.ToString(@"hh") + "h " + diff.ToString(@"mm") + "m";
                     }

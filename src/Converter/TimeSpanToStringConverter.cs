@@ -17,9 +17,9 @@ namespace PriroRel.Converter
         {
             TimeSpan time = (TimeSpan)value;
             string stringa = "";
-            // Exactly 24 hours is not greater, so it shows as "00h 00m" because hh wraps at 24;
-            // only longer spans get the day part, e.g. 1 day 2 h 5 min gives "1g 02h 05m".
-            if (time > TimeSpan.FromHours(24))
+            // A day or more gets the day part, since hh wraps at 24: e.g. 1 day 2 h 5 min gives
+            // "1g 02h 05m" and exactly 24 hours gives "1g 00h 00m".
+            if (time >= TimeSpan.FromHours(24))
             {
                 stringa = time.ToString(@"%d")+"g "+ time.ToString(@"hh") + "h " + time.ToString(@"mm") + "m";
             } else { 

@@ -1,5 +1,5 @@
 using PriroRel.Views;
-using PriroRel.Views.RootPageMaster;
+using static PriroRel.Views.RootPageMaster;
 using System.Collections.ObjectModel;
 
 namespace PriroRel.Models

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using PriroRel.Models;
 using PriroRel.ViewModels;
 using Newtonsoft.Json;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
@@ -15,7 +14,6 @@ using Acr.UserDialogs;
 
 namespace PriroRel.Views
 {
-    [XamlFilePath("Views\\Pagamento.xaml")]
     public partial class Pagamento : ContentPage
     {
         ViewModelBase ViewModel;

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 namespace PriroRel.Views
 {
 
-    [Xamarin.Forms.Xaml.XamlFilePath("Views\\PagamentoVerbale.xaml")]
     public partial class PagamentoVerbale : ContentPage
     {
         MyPagamentoVerbaleViewModel ViewModel;
