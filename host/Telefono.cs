@@ -127,7 +127,10 @@ namespace PriroRel.Host
         {
             switch (comando)
             {
-                case "screen": Schermo(); break;
+                case "screen":
+                    Attendi();
+                    Schermo();
+                    break;
                 case "menu":
                     var voci = ((RootPageMaster)App.root.Master).ListView;
                     var elenco = VG.RootPageMasterViewModelGlobal.MenuItems;

@@ -27,6 +27,7 @@ public static class ServerApi
         var builder = WebApplication.CreateBuilder(args);
         if (builder.Configuration["urls"] == null)
             builder.WebHost.UseUrls("http://127.0.0.1:5080");
+        builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
         builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
         builder.Services.AddSingleton<Archivio>();
         var app = builder.Build();
