@@ -34,7 +34,7 @@ namespace PriroRel.Host
 
         /// <summary>Each tick runs on the main queue; the next one is armed only after it ran.</summary>
         public void StartTimer(TimeSpan interval, Func<bool> callback) =>
-            new Timer(_ => coda.Coda.Add((() => { if (callback()) StartTimer(interval, callback); }, true)), null, interval, Timeout.InfiniteTimeSpan);
+            Task.Delay(interval).ContinueWith(_ => coda.Coda.Add((() => { if (callback()) StartTimer(interval, callback); }, true)));
 
         public Ticker CreateTicker() => new Tick(coda);
 
