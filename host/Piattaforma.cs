@@ -9,7 +9,7 @@ using Xamarin.Forms.Internals;
 
 namespace PriroRel.Host
 {
-    /// <summary>The main thread's queue; timer work is marked so that it does not count as activity.</summary>
+    /// <summary>The main thread's queue; timer work is marked: it only updates bound values, so it neither counts as activity nor changes pages.</summary>
     public class CodaPrincipale : SynchronizationContext
     {
         public readonly BlockingCollection<(Action azione, bool timer)> Coda = new();
@@ -22,7 +22,7 @@ namespace PriroRel.Host
     public class Piattaforma : IPlatformServices
     {
         readonly CodaPrincipale coda;
-        static readonly HttpClient http = new();
+        public static readonly HttpClient Http = new();
 
         public Piattaforma(CodaPrincipale coda) { this.coda = coda; }
 
@@ -58,7 +58,7 @@ namespace PriroRel.Host
         public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) =>
             new double[] { 14, 10, 12, 16, 20, 14, 20, 24, 16, 12 }[(int)size];
         public Color GetNamedColor(string name) => Color.Default;
-        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => http.GetStreamAsync(uri, cancellationToken);
+        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Http.GetStreamAsync(uri, cancellationToken);
         public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
         public void OpenUriAction(Uri uri) => Console.WriteLine("[browser] " + uri);
         public void QuitApplication() => Telefono.AppChiusa = true;

@@ -22,7 +22,6 @@ namespace PriroRel.Host
         readonly CodaPrincipale coda = new();
         readonly List<AlertArguments> avvisi = new();
         readonly Dictionary<WebView, string> pagineWeb = new();
-        readonly HttpClient web = new();
         int webInCorso;
         Page mostrata;
 
@@ -73,7 +72,7 @@ namespace PriroRel.Host
             webInCorso++;
             try
             {
-                using var risposta = await web.GetAsync(s.Url);
+                using var risposta = await Piattaforma.Http.GetAsync(s.Url);
                 string finale = risposta.RequestMessage.RequestUri.ToString();
                 Console.WriteLine($"[web] {finale}: {await risposta.Content.ReadAsStringAsync()}");
                 ((IWebViewController)w).SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, s, finale));
@@ -99,9 +98,11 @@ namespace PriroRel.Host
                 if (coda.Coda.TryTake(out var lavoro, 10))
                 {
                     lavoro.azione();
-                    AggiornaPagine();
                     if (!lavoro.timer)
+                    {
+                        AggiornaPagine();
                         quiete = DateTime.Now.AddMilliseconds(100);
+                    }
                 }
             }
         }

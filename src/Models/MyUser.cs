@@ -31,15 +31,11 @@ namespace PriroRel.Models
         /// </summary>
         public void Init()
         {
-            CopyFrom(new MyUser());
+            var vuoto = new MyUser();
+            CopyFrom(ref vuoto);
         }
 
         public void CopyFrom(ref MyUser utente)
-        {
-            CopyFrom(utente);
-        }
-
-        void CopyFrom(MyUser utente)
         {
             Id = utente.Id;
             Nome = utente.Nome;
