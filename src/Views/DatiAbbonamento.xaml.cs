@@ -93,7 +93,7 @@ namespace PriroRel.Views
 					if (VG.titoloPrenotato.FlgInteraRete == "1")
 					{ 
 						VG.datiPrenotazione.DescLineaAbbonamento = this.entryLinea.Text;
-						VG.datiPrenotazione.DescAziendaAbbonamento = this.PickerSocieta.SelectedItem.ToString();
+						VG.datiPrenotazione.DescAziendaAbbonamento = this.PickerSocieta.SelectedItem?.ToString();
 					}
 
 					//memorizzo la prenotazione
