@@ -22,6 +22,9 @@ namespace PriroRel.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            if (StopTimer && olistaPrenotazioni != null)
+                Device.StartTimer(TimeSpan.FromMilliseconds(100), OnTimerTick);
+            StopTimer = false;
             
         }
 
@@ -46,7 +49,7 @@ namespace PriroRel.Views
             }         
 
             // Returning false ends the recurring Device timer. OnDisappearing sets StopTimer, so
-            // ticks stop once the page is left.
+            // ticks stop once the page is left; OnAppearing starts them again on return.
             return !StopTimer;
         }
 
