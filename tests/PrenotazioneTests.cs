@@ -1,4 +1,5 @@
 using System.Text.Json.Nodes;
+using PriroRel.Models;
 using Xunit;
 
 namespace PriroRel.Tests
@@ -52,6 +53,11 @@ namespace PriroRel.Tests
             Assert.Contains("Prenotazione scaduta", ricevuta);
             Assert.Contains("[image qrCodeNonValido]", ricevuta);
             Assert.DoesNotContain("Prenotazione effettuata con successo", ricevuta);
+
+            // Back from a receipt, the history still marks a booking that expires meanwhile
+            s.Esegui("back", "row listaStoricoPrenotazioni 0", "back");
+            VG.datiPrenotazione.DataFineVal = DateTime.Today.AddDays(-1);
+            Assert.Matches(@"0: \(bus_ticket.png\) \| Biglietto giornaliero .* \| \(qrCode_error.png\)", s.Esegui("screen"));
         }
 
         [Fact]
@@ -72,6 +78,23 @@ namespace PriroRel.Tests
             Assert.Contains("Anna Bianchi", ricevuta);
             Assert.Contains("Autolinee Sud", ricevuta);
             Assert.Contains("Prenotazione non ancora valida", ricevuta);
+        }
+
+        [Fact]
+        public void Abbonamento_DiLineaSenzaSocietaInConfigurazioneVaAlPagamento()
+        {
+            var conf = Server.Archivio.Dati["configurazione"];
+            conf["societaAcquistoAbbonamento"] = "";
+            try
+            {
+                var s = new Sessione();
+                s.Accedi();
+                var uscita = s.Esegui("tap StackOperazionePrenota", "row listaTitoliDiViaggio 2", "type entryNumeroTessera T1", "type entryNomeTitolareTessera Anna Bianchi",
+                    "type entryLinea 12", "type entryMeseAnno " + DateTime.Today.AddMonths(1).ToString("MM/yyyy"), "tap Prenota", "screen");
+                Assert.DoesNotContain("ERRORE", uscita);
+                Assert.Contains("/pagamento/PagamentoKO: Pagamento non riuscito", uscita);
+            }
+            finally { conf["societaAcquistoAbbonamento"] = "Autolinee Nord;Autolinee Sud"; }
         }
 
         [Fact]
