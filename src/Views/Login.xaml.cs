@@ -66,7 +66,7 @@ namespace PriroRel.Views
                     // closes it before the catch shows its alert.
                     using (Acr.UserDialogs.UserDialogs.Instance.Loading("Sto verificando le tue credenziali..."))
                     {
-                        VG.prenotato = await oServizi.Login(email.Text.Trim(), password.Text.Trim());
+                        VG.prenotato = await oServizi.Login(email.Text.Trim(), password.Text.Trim()) ?? throw new Exception("Email o password non validi.");
                         if (VG.prenotato != null)
                         {
                             this.ImpostaPaginaInBaseAStato("LoginConSuccesso");
