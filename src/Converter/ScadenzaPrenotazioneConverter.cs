@@ -20,26 +20,26 @@ namespace PriroRel.Converter
         {
             string stringa = "";
 
-            DateTime arrivoAlCapolinea = (DateTime)value;
+            DateTime dataOra = (DateTime)value;
             // The deadline is the validity end date plus the arrival time of day, e.g. end date 10
             // June with arrival 14:30 gives 10 June 14:30.
             DateTime dataArrivoBus = VG.datiPrenotazione.DataFineVal.AddSeconds(VG.datiPrenotazione.OraArrivo.TimeOfDay.TotalSeconds);
 
             //controlla se sono ancora in data da prenotazione
-            if (VG.datiPrenotazione.DataInizioVal > arrivoAlCapolinea.Date)
+            if (VG.datiPrenotazione.DataInizioVal > dataOra.Date)
             {
                 stringa = "Prenotazione non ancora valida";
             }
             else
             {
                 //Controlla se il bus è arrivato al capolinea
-                if (arrivoAlCapolinea > dataArrivoBus)
+                if (dataOra > dataArrivoBus)
                 {
                     stringa = "Prenotazione scaduta";
                 }
                 else
                 {
-                    var diff = dataArrivoBus - arrivoAlCapolinea;
+                    var diff = dataArrivoBus - dataOra;
                     // Same format as TimeSpanToStringConverter: a day or more gets the day part.
                     if (diff >= TimeSpan.FromHours(24))
                     {

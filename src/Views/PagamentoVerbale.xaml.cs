@@ -69,10 +69,10 @@ namespace PriroRel.Views
                 VG.MyPagamentoVerbaleViewModelGlobal.Init();
                 
                 await Navigation.PushAsync(new Login());
-                var navigation = Navigation.NavigationStack.Count;
+                var numeroPagine = Navigation.NavigationStack.Count;
                 // Removes every page below the new Login, leaving it as the only page so back
                 // cannot return to the paid fine.
-                for (int i = 0; i < navigation - 1; i++)
+                for (int i = 0; i < numeroPagine - 1; i++)
                 {
                     Navigation.RemovePage(Navigation.NavigationStack[0]);
                 }

@@ -51,15 +51,15 @@ namespace PriroRel.Views
 
         public void AvviaAnimazione()
         {
-            var t = new Xamarin.Forms.Animation(v => ImmagineAnimata.Scale = v, 1, 2, Easing.SinIn);
-            var r = new Xamarin.Forms.Animation(v => ImmagineAnimata.Rotation = v, 0, 360);
+            var scala = new Xamarin.Forms.Animation(v => ImmagineAnimata.Scale = v, 1, 2, Easing.SinIn);
+            var rotazione = new Xamarin.Forms.Animation(v => ImmagineAnimata.Rotation = v, 0, 360);
 
             // 16 ms per frame and 2000 ms per cycle. The repeat callback always returns true, so
             // both animations loop until OnDisappearing aborts them.
-            t.Commit(this, "animazione1", 16, 2000, Easing.Linear, null,
+            scala.Commit(this, "animazione1", 16, 2000, Easing.Linear, null,
                 () => true);
 
-            r.Commit(this, "animazione2", 16, 2000, null, null,
+            rotazione.Commit(this, "animazione2", 16, 2000, null, null,
                 () => true);
         }
 
