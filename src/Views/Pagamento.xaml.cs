@@ -40,8 +40,7 @@ namespace PriroRel.Views
             {
                 Title = " Pagamento";
                 // The XAML wait overlay binds to IsBusy on this view model.
-                BindingContext = new ViewModelBase();
-                ViewModel = BindingContext as ViewModelBase;
+                BindingContext = ViewModel = new ViewModelBase();
                 ViewModel.IsBusy = true;
                 //params => DatiPrenotazione          => Obbligatorio (Inviare tutti i parametri della classe prenotazione), 
                 

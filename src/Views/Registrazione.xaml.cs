@@ -42,11 +42,9 @@ namespace PriroRel.Views
                 using (UserDialogs.Instance.Loading("Ti sto registrando...", null, null, true))
                 {
                     this.IsBusy = true;
-                    // Keeps the object that was in MyPrenotato before the await, and the returned
-                    // Id is written to that object.
-                    var aux = ViewModel.MyPrenotato;
-                    var Id = await ViewModel.Registrazione();
-                    aux.Id = Id;
+                    // The user object is read before the await, and the returned Id is written to
+                    // that object.
+                    ViewModel.MyPrenotato.Id = await ViewModel.Registrazione();
                     // Only an Id above zero counts as success; otherwise no alert appears and the
                     // page stays open.
                     if (ViewModel.MyPrenotato.Id > 0)
@@ -89,12 +87,12 @@ namespace PriroRel.Views
             {
                 UserDialogs.Instance.Toast(new ToastConfig("I campi sono obbligatori."));
                 // Every required field is marked red, not only the ones that are empty.
-                entryCognome.PlaceholderColor = Xamarin.Forms.Color.Red; ;
-                entryNome.PlaceholderColor = Xamarin.Forms.Color.Red; ;    
-                entryEmail.PlaceholderColor = Xamarin.Forms.Color.Red; ;
-                entryPsw.PlaceholderColor = Xamarin.Forms.Color.Red; ;
-                entryRipetiPsw.PlaceholderColor = Xamarin.Forms.Color.Red; ;
-                entryCellulare.PlaceholderColor = Xamarin.Forms.Color.Red; ;
+                entryCognome.PlaceholderColor = Xamarin.Forms.Color.Red;
+                entryNome.PlaceholderColor = Xamarin.Forms.Color.Red;    
+                entryEmail.PlaceholderColor = Xamarin.Forms.Color.Red;
+                entryPsw.PlaceholderColor = Xamarin.Forms.Color.Red;
+                entryRipetiPsw.PlaceholderColor = Xamarin.Forms.Color.Red;
+                entryCellulare.PlaceholderColor = Xamarin.Forms.Color.Red;
                 return false;
             }
             // Controllo validità email

@@ -33,7 +33,7 @@ namespace PriroRel.Views
 
         private void LoadConfigurazione()
         {            
-            Models.Servizi oServizi = new Models.Servizi();
+            Servizi oServizi = new Servizi();
             // Posted to the main thread so the dialog and alert run after the constructor returns;
             // the Login detail page is set meanwhile.
             Device.BeginInvokeOnMainThread(async () =>
@@ -137,10 +137,9 @@ namespace PriroRel.Views
                 }
                 else
                 {
-                    Page Corrente = null;
                     // Any other entry must carry a TargetType with a parameterless constructor
                     // that derives from Page; otherwise the outer catch shows the generic error.
-                    Corrente = (Page)Activator.CreateInstance(item.TargetType);
+                    Page Corrente = (Page)Activator.CreateInstance(item.TargetType);
                     Corrente.Title = item.Titolo;
                     Detail = new NavigationPage(Corrente);
                 }

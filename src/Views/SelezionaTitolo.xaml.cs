@@ -49,7 +49,7 @@ namespace PriroRel.Views
                 testoMessaggioInfo.Text = VG.configurazione.testoInfoSelezionaTitolo;
             }
 
-            PriroRel.Models.Servizi oServizi = new PriroRel.Models.Servizi();
+            Servizi oServizi = new Servizi();
 
             try
             {
@@ -91,7 +91,7 @@ namespace PriroRel.Views
                 VG.datiPrenotazione.Titolo.CopyFrom(ref VG.titoloPrenotato);
 
 
-                VG.datiPrenotazione.Device = Device.RuntimePlatform.ToString();
+                VG.datiPrenotazione.Device = Device.RuntimePlatform;
                 VG.datiPrenotazione.Versione = AppInfo.BuildString + "-" + AppInfo.VersionString;
 
                 // Pass fields are reset on every selection so details left from an earlier pass
@@ -114,7 +114,7 @@ namespace PriroRel.Views
                 }
                 else
                 {
-                    PriroRel.Models.Servizi oServizi = new PriroRel.Models.Servizi();
+                    Servizi oServizi = new Servizi();
                     try
                     {
                         using (var dialog = UserDialogs.Instance.Loading("Sto memorizzando la prenotazione..."))

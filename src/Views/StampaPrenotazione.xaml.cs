@@ -69,19 +69,13 @@ namespace PriroRel.Views
             // The XAML bindings (IsVisible, FormatCountDownScadenza) resolve against this
             // instance. ViewModel must be set here, because OnAppearing and OnDisappearing use it
             // without a null check.
-            BindingContext = new CountDownScadenzaViewModel();
-            ViewModel = BindingContext as CountDownScadenzaViewModel;
-            string guid = "";
+            BindingContext = ViewModel = new CountDownScadenzaViewModel();
 
 
             if (prenotazionePagata == false)
             {
                 ViewModel.StoppaCountDown();
             }
-
-            // The QR payload comes from the shared VG.datiPrenotazione, which must already hold
-            // the booking before this page is built.
-            guid = VG.datiPrenotazione.idCriptato;
 
             ZXingBarcodeImageView barcode = new ZXingBarcodeImageView
             {
@@ -96,7 +90,9 @@ namespace PriroRel.Views
             barcode.BarcodeOptions.Width = 170;
             barcode.BarcodeOptions.Height = 170;
             barcode.BarcodeOptions.Margin = 1;
-            barcode.BarcodeValue = guid;
+            // The QR payload comes from the shared VG.datiPrenotazione, which must already hold
+            // the booking before this page is built.
+            barcode.BarcodeValue = VG.datiPrenotazione.idCriptato;
             // The inverse binding shows the barcode only while the view model's IsVisible is
             // false. qrCodeNonValido binds the same flag directly, so exactly one of the two shows
             // in row 3.

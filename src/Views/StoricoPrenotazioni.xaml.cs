@@ -90,7 +90,7 @@ namespace PriroRel.Views
             if(lst.SelectedItem != null)
             {
                 VG.datiPrenotazione = (MyDatiPrenotazione)lst.SelectedItem;
-                Navigation.PushAsync(new Views.StampaPrenotazione(false,true));
+                Navigation.PushAsync(new StampaPrenotazione(false,true));
             }                
             
             // Clearing the selection lets a tap on the same ticket fire ItemSelected again. It
