@@ -20,26 +20,26 @@ namespace PriroRel.Converter
         {
             string stringa = "";
 
-            DateTime dataOra = (DateTime)value;
+            DateTime arrivoAlCapolinea = (DateTime)value;
             // The deadline is the validity end date plus the arrival time of day, e.g. end date 10
             // June with arrival 14:30 gives 10 June 14:30.
             DateTime dataArrivoBus = VG.datiPrenotazione.DataFineVal.AddSeconds(VG.datiPrenotazione.OraArrivo.TimeOfDay.TotalSeconds);
 
             //controlla se sono ancora in data da prenotazione
-            if (VG.datiPrenotazione.DataInizioVal > dataOra.Date)
+            if (VG.datiPrenotazione.DataInizioVal > arrivoAlCapolinea.Date)
             {
                 stringa = "Prenotazione non ancora valida";
             }
             else
             {
                 //Controlla se il bus è arrivato al capolinea
-                if (dataOra > dataArrivoBus)
+                if (arrivoAlCapolinea > dataArrivoBus)
                 {
                     stringa = "Prenotazione scaduta";
                 }
                 else
                 {
-                    var diff = dataArrivoBus - dataOra;
+                    var diff = dataArrivoBus - arrivoAlCapolinea;
                     // Same format as TimeSpanToStringConverter: a day or more gets the day part.
                     if (diff >= TimeSpan.FromHours(24))
                     {
